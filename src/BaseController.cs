@@ -37,8 +37,8 @@ public class BaseController : MonoBehaviour
         {
             gamePlay.ShowGameOver(true);
             cannonHolder.DeactivateCannons();
-            // The vehicle speeds up past the level end. Only StaticEnemy, FlyEnemy and LandEnemy
-            // cannons are silenced.
+            // The vehicle speeds up past the level end. Only StaticEnemy, FlyEnemy and
+            // MultiCannonLandEnemy cannons are silenced.
             freeSpeed *= 1.5f;
 
             foreach (StaticEnemy e in FindObjectsOfType<StaticEnemy>())
@@ -51,7 +51,7 @@ public class BaseController : MonoBehaviour
                 e.cannonHolder.DeactivateCannons();
             }
 
-            foreach (LandEnemy e in FindObjectsOfType<LandEnemy>())
+            foreach (MultiCannonLandEnemy e in FindObjectsOfType<MultiCannonLandEnemy>())
             {
                 e.cannonHolder.DeactivateCannons();
             }
@@ -161,7 +161,7 @@ public class BaseController : MonoBehaviour
             e.cannonHolder.DeactivateCannons();
         }
 
-        foreach (LandEnemy e in FindObjectsOfType<LandEnemy>())
+        foreach (MultiCannonLandEnemy e in FindObjectsOfType<MultiCannonLandEnemy>())
         {
             e.cannonHolder.DeactivateCannons();
         }

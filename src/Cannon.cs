@@ -54,6 +54,7 @@ public class Cannon : MonoBehaviour {
 	}
     
     public void Fire() {
+        StartCoroutine(Firing());
     }
     
     private IEnumerator Firing() {

@@ -199,7 +199,7 @@ public class LandController : BaseController
             // Cannons that cannot turn keep their last rotation.
             if (!isCannonMovable(i))
                 continue;
-            Quaternion d1 = Quaternion.LookRotation(cannonDirections[0]);
+            Quaternion d1 = Quaternion.LookRotation(cannonDirections[i]);
 
             d1 = Quaternion.Euler(0, d1.eulerAngles.y, 0);
 

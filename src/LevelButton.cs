@@ -24,8 +24,6 @@ public class LevelButton : MonoBehaviour {
 
 	void Awake () {
 
-		PlayerPrefs.SetInt("completed", 10);
-
 		// Level 1 is always unlocked; level n needs "completed" of at least n-1, so level 4 needs
 		// 3.
 		if (level > 1 && PlayerPrefs.GetInt("completed", 0) < level - 1) {

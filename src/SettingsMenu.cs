@@ -105,11 +105,14 @@ public class SettingsMenu : MonoBehaviour {
 	}
 
 	public void RemoveAdsButtonEvent () {
-
+		Store.Purchase ("no_ads", () => PlayerPrefs.SetInt("no_ads", 1));
 	}
 
 	public void RestorePurchasesButtonEvent () {
-
+		Store.Restore (product => {
+			if (product == "no_ads")
+				PlayerPrefs.SetInt("no_ads", 1);
+		});
 	}
 
 	public void BackButtonClickEvent () {

@@ -147,9 +147,13 @@ public class UpgradeMenu : BaseMenu {
 		return 5000;
 	}
 
+	/// <summary>
+	/// Stars in the packs for sale, by pack id 1 to 3.
+	/// </summary>
+	private int[] starPacks = new int[3] {1000, 5000, 10000};
+
 	public void PurchaseStarsButtonClickEvent (int pack_id) {
-
-
+		Store.Purchase ("stars_pack_" + pack_id, () => AddStars (starPacks[pack_id - 1]));
 	}
 		
 	public void AddStars (int amount) {
@@ -160,6 +164,6 @@ public class UpgradeMenu : BaseMenu {
 	}
 
 	public void DisableAdsButtonClickEvent () {
-
+		Store.Purchase ("no_ads", () => PlayerPrefs.SetInt("no_ads", 1));
 	}
 }
