@@ -31,7 +31,7 @@ public static class Commands
     public static string Run(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        int scene = Application.loadedLevel;
+        GameObject scene = Engine.objects.FirstOrDefault();
         string answer;
         try
         {
@@ -41,7 +41,7 @@ public static class Commands
         {
             answer = "not understood: " + line;
         }
-        if (Application.loadedLevel != scene)
+        if (Engine.objects.FirstOrDefault() != scene)
             answer += (answer == "" ? "" : "\n") + "scene " + Application.loadedLevel;
         return answer;
     }

@@ -29,12 +29,12 @@ public static class Play
     }
 
     /// <summary>
-    /// Loads a level and taps to begin play.
+    /// Loads a level and taps to begin play, straight ahead at the top of the screen.
     /// </summary>
     public static Transform Begin(int level, params string[] prefs)
     {
         Start(level, prefs);
-        Do("tap 10 700");
+        Do("tap 240 799");
         return GameObject.FindWithTag("Player").transform;
     }
 
