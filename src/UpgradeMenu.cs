@@ -27,6 +27,11 @@ public class UpgradeMenu : BaseMenu {
 
 	private int vehicleID = 1;
 
+	/// <summary>
+	/// Stars in the packs for sale, by pack id 1 to 3.
+	/// </summary>
+	private int[] starPacks = new int[3] {1000, 5000, 10000};
+
 	void Awake () {
 
 		vehiclesPanel = FindObjectOfType<VehiclesMenu>().GetComponent<CanvasGroup>();
@@ -146,11 +151,6 @@ public class UpgradeMenu : BaseMenu {
 
 		return 5000;
 	}
-
-	/// <summary>
-	/// Stars in the packs for sale, by pack id 1 to 3.
-	/// </summary>
-	private int[] starPacks = new int[3] {1000, 5000, 10000};
 
 	public void PurchaseStarsButtonClickEvent (int pack_id) {
 		Store.Purchase ("stars_pack_" + pack_id, () => AddStars (starPacks[pack_id - 1]));
