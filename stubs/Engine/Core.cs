@@ -21,6 +21,14 @@ namespace UnityEngine
 
         public static GameObject Instantiate(GameObject original)
         {
+            return Instantiate(original, original.transform.position, original.transform.rotation);
+        }
+
+        /// <summary>
+        /// A copy of the whole hierarchy, placed before its Awake and OnEnable run.
+        /// </summary>
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
+        {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = Engine.Clone(original, map);
             copy.name = original.name + "(Clone)";
@@ -30,15 +38,9 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         f.SetValue(c, Remap(f.GetValue(c), map));
             }
-            Engine.Wake(copy);
-            return copy;
-        }
-
-        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
-        {
-            GameObject copy = Instantiate(original);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
+            Engine.Wake(copy);
             return copy;
         }
 
