@@ -1,6 +1,6 @@
 // Stand-in for the game engine (UnityEngine): rigidbodies, sphere and axis-aligned box colliders
 // with their enter messages, rays, layers, the perspective camera and renderer visibility.
-// Bodies move but are not pushed apart; colliders ignore scale.
+// Bodies move but are not pushed apart; colliders sit centred on their objects and ignore scale.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,11 +28,10 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Vector3 center;
 
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
-        internal Vector3 worldCenter { get { return transform.position + transform.rotation * center; } }
+        internal Vector3 worldCenter { get { return transform.position; } }
 
         internal bool live { get { return enabled && gameObject.activeInHierarchy; } }
 
@@ -125,7 +124,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
 
         public Transform transform { get { return collider.transform; } }
@@ -232,7 +230,7 @@ namespace UnityEngine
             hit = new RaycastHit { distance = maxDistance };
             foreach (Collider c in Live(layerMask))
                 if (c.Raycast(ray, out float d) && d <= hit.distance)
-                    hit = new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d };
+                    hit = new RaycastHit { collider = c, distance = d };
             return hit.collider != null;
         }
 
