@@ -58,7 +58,11 @@ public class Cannon : MonoBehaviour {
     }
     
     private IEnumerator Firing() {
+        // Once an active cannon is deactivated, the rest of its running volley is dropped.
+        bool startedActive = isActivated;
         for (int j = 0; j < bulletsInRow; j++) { 
+            if (startedActive && !isActivated)
+                yield break;
             for (int i = 0; i < bulletPositions.Length; i++) { 
                 if (isEnemyCannon) {
                     // Enemy bullets keep only the yaw of their spawn point and travel along the

@@ -36,14 +36,15 @@ public class CannonHolder : MonoBehaviour {
     }
     
     /// <summary>
-    /// Each call cuts the interval by 10%, e.g. 1.0 s then 0.9 s then 0.81 s; reactivating also
-    /// restarts the start delay.
+    /// Each call cuts the interval by 10%, e.g. 1.0 s then 0.9 s then 0.81 s; reactivating active
+    /// cannons also restarts the start delay, and deactivated ones stay off.
     /// </summary>
     public void IncreaseFireRate() {
         foreach (Cannon cannon in cannons) {
             cannon.Deactivate();
             cannon.fireRate = cannon.fireRate * 0.9f;
-            cannon.Activate();
+            if (activated)
+                cannon.Activate();
         }
     }
 }

@@ -176,10 +176,12 @@ public class GamePlay : MonoBehaviour {
     void Update() {
         if (gameState == GameState.Intro) { 
             foreach (Touch touch in Input.touches) {
-                // Only the Began phase starts the game; the other two checks never change the
-                // result.
-                if (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled && touch.phase == TouchPhase.Began)
+                // Only the Began phase starts the game, once for fingers that touch down together;
+                // the other two checks never change the result.
+                if (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled && touch.phase == TouchPhase.Began) {
                     InitGame();
+                    break;
+                }
             }
         }
         else if (Input.GetKeyDown(KeyCode.Escape)) {

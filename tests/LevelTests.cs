@@ -253,6 +253,12 @@ public class LevelTests
         Game.ShowGameOver(true);
         Play.Do("wait 15");
         Assert.Equal("5 1 1", Play.Text("GOEarnStarsCount") + " " + Play.Text("GOLifeCount") + " " + Play.Text("GOSpeedCount"));
+        // Past the level end the cannons are off, and a speed bonus taken there keeps them off.
+        player.position = new Vector3(player.position.x, player.position.y, 68);
+        Play.Do("wait 3.1");
+        Play.Spawn("SpeedBonus", player.position);
+        Play.Do("wait 1");
+        Assert.Equal(0, Count("Bullet(Clone)"));
     }
 
     [Fact]
