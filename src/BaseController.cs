@@ -68,7 +68,7 @@ public class BaseController : MonoBehaviour
             // Red for 0.2 s, then back to white after that delay.
             LeanTween.color(gameObject, Color.white, 0.2f).setDelay(0.2f);
             lifeBar.ShowPercentage(life);
-            GameObject go = (GameObject)Instantiate(sparklesPrefab, point, Quaternion.identity);
+            GameObject go = Instantiate(sparklesPrefab, point, Quaternion.identity);
             Destroy(go, 2.0f);
         }
         else
@@ -125,7 +125,7 @@ public class BaseController : MonoBehaviour
         GetComponent<Rigidbody>().velocity = Vector3.zero;
         cannonHolder.DeactivateCannons();
 
-        GameObject expl = (GameObject)Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+        GameObject expl = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         Destroy(expl, 2.0f);
         
         if (GetComponent<AudioSource>() != null)

@@ -36,7 +36,7 @@ public class BaseEnemy : MonoBehaviour
 
     protected virtual void ExplodeEnemy()
     {
-        GameObject expl = (GameObject)Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+        GameObject expl = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         Destroy(expl, 2.0f);
         HideEnemy(true);
     }

@@ -67,11 +67,11 @@ public class Cannon : MonoBehaviour {
                 if (isEnemyCannon) {
                     // Enemy bullets keep only the yaw of their spawn point and travel along the
                     // parent's forward.
-                    BaseBullet bullet = (Instantiate(bulletPrefab, bulletPositions[i].position, Quaternion.Euler(0, bulletPositions[i].eulerAngles.y, 0))).GetComponent<BaseBullet>();
+                    BaseBullet bullet = Instantiate(bulletPrefab, bulletPositions[i].position, Quaternion.Euler(0, bulletPositions[i].eulerAngles.y, 0)).GetComponent<BaseBullet>();
                     bullet.SetPower(power);
                     bullet.Move(bulletPositions[i].parent.forward);
                 } else {
-                    BaseBullet bullet = (Instantiate(bulletPrefab, bulletPositions[i].position, bulletPositions[i].rotation)).GetComponent<BaseBullet>();
+                    BaseBullet bullet = Instantiate(bulletPrefab, bulletPositions[i].position, bulletPositions[i].rotation).GetComponent<BaseBullet>();
                     bullet.SetPower(power);
                     bullet.Move();
                 }

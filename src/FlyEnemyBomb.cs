@@ -24,7 +24,7 @@ public class FlyEnemyBomb : SimpleFlyEnemy
             yield return new WaitForSeconds(dropRate);
             if (gamePlay.isPlaying())
             {
-                GameObject bomb = (GameObject)Instantiate(bombPrefab, transform.position, bombPrefab.transform.rotation);
+                GameObject bomb = Instantiate(bombPrefab, transform.position, bombPrefab.transform.rotation);
                 Destroy(bomb, bombLifeTime);
             }
         }

@@ -57,7 +57,7 @@ public class GamePlay : MonoBehaviour {
         // The stored selection is 1-based and the array is 0-based, so a saved 1 picks
         // playerVehicles[0]; a stored value outside 1..Length throws here.
         vehicleID = PlayerPrefs.GetInt("selected_vehicle", 1) - 1;
-        player = (Instantiate(playerVehicles[vehicleID]) as GameObject).transform;
+        player = Instantiate(playerVehicles[vehicleID]).transform;
         gameCamera = FindObjectOfType<GameCamera>();
         lights = FindObjectsOfType<Light>();
         lightsIntens = new float[lights.Length];
@@ -222,14 +222,14 @@ public class GamePlay : MonoBehaviour {
         // 50-55 a burst of stars (6%), anything else nothing.
         int rand = Random.Range(1, 101);
         if (10 <= rand && rand <= 12) {
-            GameObject life = Instantiate(lifePrefab, new Vector3(enemyPosition.x, player.position.y, enemyPosition.z), Quaternion.Euler(0, -180, 0)) as GameObject;
+            Instantiate(lifePrefab, new Vector3(enemyPosition.x, player.position.y, enemyPosition.z), Quaternion.Euler(0, -180, 0));
         } else if (30 <= rand && rand <= 31) {
-            GameObject speed = Instantiate(speedPrefab, new Vector3(enemyPosition.x, player.position.y, enemyPosition.z), Quaternion.Euler(0, 180, 0)) as GameObject;
+            Instantiate(speedPrefab, new Vector3(enemyPosition.x, player.position.y, enemyPosition.z), Quaternion.Euler(0, 180, 0));
         } else if (50 <= rand && rand <= 55) {
             // Integer Range excludes the maximum, so 3 to 6 stars.
             int count = Random.Range(3, 7);
             for (int i = 0; i < count; i++) {
-                GameObject star = Instantiate(starPrefab) as GameObject;
+                GameObject star = Instantiate(starPrefab);
                 star.transform.position = new Vector3(enemyPosition.x, player.position.y, enemyPosition.z);
                 star.AddComponent<Rigidbody>().useGravity = false;
                 star.GetComponent<Rigidbody>().drag = 1;
