@@ -80,8 +80,7 @@ public class AirController : BaseController
         float distance = 0;
         if (plane.Raycast(ray, out distance))
         {
-            Vector3 target = ray.GetPoint(distance);
-            return target;
+            return ray.GetPoint(distance);
         }
         // Zero when the ray is parallel to or points away from the plane.
         return Vector3.zero;

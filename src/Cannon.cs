@@ -98,7 +98,6 @@ public class Cannon : MonoBehaviour {
         Vector3 target = player.position;
         target.x -= bulletStartPoint.localPosition.x;
         target.z += bulletStartPoint.localPosition.z;
-        Vector3 direction = (target - bulletStartPoint.position).normalized;
-        return direction;
+        return (target - bulletStartPoint.position).normalized;
     }
 }

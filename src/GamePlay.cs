@@ -257,7 +257,7 @@ public class GamePlay : MonoBehaviour {
             return;
         ingamePanel.alpha = paused == true ? 0 : 1;
         ingamePanel.blocksRaycasts = !paused;
-        pausePanel.gameObject.SetActive(paused == true ? true : false);
+        pausePanel.gameObject.SetActive(paused);
         pausePanel.alpha = paused == true ? 1 : 0;
         pausePanel.blocksRaycasts = paused;
         for (int i = 0; i < lights.Length; i++) {
@@ -498,7 +498,7 @@ public class GamePlay : MonoBehaviour {
             if (PlayerPrefs.GetInt("sound", 1) == 1)
                 scoreCounterSound.Play();
             while (current < value) { 
-                counter.text = current.ToString(); ;
+                counter.text = current.ToString();
                 current += inc;
                 yield return new WaitForSeconds(speed);
             }

@@ -188,7 +188,7 @@ public class LandController : BaseController
     void RotateFrontWheelsY(float angleY)
     {
         Quaternion rot = Quaternion.Euler(0, angleY, 0);
-        frontLeftWheel.localRotation = Quaternion.Slerp(frontLeftWheel.localRotation, rot, frontWheelsRotationSpeed * Time.deltaTime); ;
+        frontLeftWheel.localRotation = Quaternion.Slerp(frontLeftWheel.localRotation, rot, frontWheelsRotationSpeed * Time.deltaTime);
         frontRightWheel.localRotation = Quaternion.Slerp(frontRightWheel.localRotation, rot, frontWheelsRotationSpeed * Time.deltaTime);
     }
 
@@ -259,8 +259,7 @@ public class LandController : BaseController
         float distance = 0;
         if (plane.Raycast(ray, out distance))
         {
-            Vector3 target = ray.GetPoint(distance);
-            return target;
+            return ray.GetPoint(distance);
         }
         return Vector3.zero;
     }
