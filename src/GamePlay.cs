@@ -466,8 +466,8 @@ public class GamePlay : MonoBehaviour {
         this.GetComponent<AudioSource>().Stop();
     }
 
-    private IEnumerator ShowIcon(CanvasGroup panel, string labelName) {
-        RectTransform icon = panel.transform.Find(labelName).GetComponent<RectTransform>();
+    private IEnumerator ShowIcon(CanvasGroup panel, string iconName) {
+        RectTransform icon = panel.transform.Find(iconName).GetComponent<RectTransform>();
         LeanTween.alpha(icon, 1, longDelay);
         yield return new WaitForSeconds(0);
     }

@@ -141,8 +141,8 @@ public class LandController : BaseController
             {
                 // The sign of the local right axis dotted with moveDirection picks the wheel turn,
                 // with a dead zone of ±0.02.
-                Vector3 forwardDir = transform.TransformDirection(Vector3.right);
-                float dot = Vector3.Dot(forwardDir, moveDirection);
+                Vector3 rightDir = transform.TransformDirection(Vector3.right);
+                float dot = Vector3.Dot(rightDir, moveDirection);
                 if (dot < -0.02f)
                     RotateFrontWheelsY(-15.0f);
                 else if (dot > 0.02)
@@ -174,14 +174,14 @@ public class LandController : BaseController
     {
         // With no direction the target is identity, so the vehicle straightens to face world
         // forward.
-        Quaternion d1 = Quaternion.Euler(0, 0, 0);
+        Quaternion targetRotation = Quaternion.Euler(0, 0, 0);
         if (direction != Vector3.zero)
         {
-            d1 = Quaternion.LookRotation(direction);
+            targetRotation = Quaternion.LookRotation(direction);
 
-            d1 = Quaternion.Euler(0, d1.eulerAngles.y, 0);
+            targetRotation = Quaternion.Euler(0, targetRotation.eulerAngles.y, 0);
         }
-        GetComponent<Rigidbody>().MoveRotation(Quaternion.Slerp(GetComponent<Rigidbody>().rotation, d1,
+        GetComponent<Rigidbody>().MoveRotation(Quaternion.Slerp(GetComponent<Rigidbody>().rotation, targetRotation,
                                     rotationSpeed * Time.deltaTime));
     }
 
@@ -199,11 +199,11 @@ public class LandController : BaseController
             // Cannons that cannot turn keep their last rotation.
             if (!isCannonMovable(i))
                 continue;
-            Quaternion d1 = Quaternion.LookRotation(cannonDirections[i]);
+            Quaternion targetRotation = Quaternion.LookRotation(cannonDirections[i]);
 
-            d1 = Quaternion.Euler(0, d1.eulerAngles.y, 0);
+            targetRotation = Quaternion.Euler(0, targetRotation.eulerAngles.y, 0);
 
-            cannonObjects[i].rotation = d1;
+            cannonObjects[i].rotation = targetRotation;
         }
     }
 

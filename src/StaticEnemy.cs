@@ -87,10 +87,10 @@ public class StaticEnemy : BaseEnemy
         // A zero direction has no look rotation, so the cannon keeps its current pose.
         if (direction != Vector3.zero)
         {
-            Quaternion d1 = Quaternion.LookRotation(direction);
-            cannonEndPoint.rotation = Quaternion.Euler(d1.eulerAngles.x, cannonEndPoint.eulerAngles.y, cannonEndPoint.eulerAngles.z);
-            d1 = Quaternion.Euler(0, d1.eulerAngles.y, 0);
-            cannonObject.rotation = Quaternion.Slerp(cannonObject.rotation, d1, rotationSpeed * Time.deltaTime);
+            Quaternion targetRotation = Quaternion.LookRotation(direction);
+            cannonEndPoint.rotation = Quaternion.Euler(targetRotation.eulerAngles.x, cannonEndPoint.eulerAngles.y, cannonEndPoint.eulerAngles.z);
+            targetRotation = Quaternion.Euler(0, targetRotation.eulerAngles.y, 0);
+            cannonObject.rotation = Quaternion.Slerp(cannonObject.rotation, targetRotation, rotationSpeed * Time.deltaTime);
         }
     }
 
